@@ -1,0 +1,20 @@
+namespace DorviRa.Builder.BlockTypes
+{
+    public enum BlockType
+    {
+        Misc,
+        Condition,
+        Loop,
+        Variable,
+    }
+
+    public enum ParenType
+    {
+        /// <summary>
+        /// SelfContained blocks write a whole expression; Open and Close emit unmatched parens.
+        /// </summary>
+        SelfContained,
+        Open,
+        Close,
+    }
+}
