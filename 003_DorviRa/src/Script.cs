@@ -44,7 +44,7 @@ namespace DorviRa
         /// A null argument array skips the count check and leaves the arguments holding their
         /// previous values.
         /// </summary>
-        public ScriptValue CallFunction(string aFunctionName, object[] aArguments)
+        public ScriptValue CallFunction(string aFunctionName, params object[] aArguments)
         {
             ScriptValue result = new ScriptValue(0);
 

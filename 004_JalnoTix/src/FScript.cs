@@ -49,7 +49,7 @@ namespace JalnoTix
         /// <param name="aFunctionName">Name of the function to execute.</param>
         /// <param name="aArguments">List of arguments to provide to the function.</param>
         /// <returns>Returns the value of the function.</returns>
-        public ScriptValue CallFunction(string aFunctionName, object[] aArguments)
+        public ScriptValue CallFunction(string aFunctionName, params object[] aArguments)
         {
             ScriptValue funVal = new ScriptValue(0);
             //Find the function name then call it.

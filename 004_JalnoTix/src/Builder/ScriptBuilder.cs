@@ -56,7 +56,7 @@ namespace JalnoTix.Builder
 
 		/// <summary>
 		/// Indentation is one tab per open level. A Close block is dedented before it is printed so
-		/// it lines up with its opener. A None block that follows a NeedsItem closes that item with
+		/// it lines up with its opener. A SelfContained block that follows a NeedsItem closes that item with
 		/// its own ")" line.
 		/// </summary>
 		private void BuildScript(List<BuilderBlock> aBlocks, StringBuilder aBuilder)
@@ -84,7 +84,7 @@ namespace JalnoTix.Builder
 					currIndentsStr += "\t";
 				}
 
-				else if (aBlocks[i].ParenType == ParenType.None && i >= 1 && aBlocks[i - 1].ParenType == ParenType.NeedsItem)
+				else if (aBlocks[i].ParenType == ParenType.SelfContained && i >= 1 && aBlocks[i - 1].ParenType == ParenType.NeedsItem)
 				{
 					currIndents--;
 					currIndentsStr = currIndentsStr.Remove(0, 1);
