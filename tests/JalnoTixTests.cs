@@ -49,6 +49,9 @@ namespace Tests
             Assert.Null(Compile("(+ 1 2))"));
             Assert.StartsWith("Too many close parentheses!", Assert.Single(JalnoTixCompiler.Inst.Errors));
 
+            Assert.Null(Compile("(+ 1 (* 2 3)"));
+            Assert.Equal("Not enough close parentheses! Missing 1", Assert.Single(JalnoTixCompiler.Inst.Errors));
+
             Compile("(nothing 1) (Math.Abs 2) ~JalnoTix.NoSuchType");
             Assert.Equal(new[] { "Could not find function 'nothing'",
                 "The '.' operator is not supported in this context - Math.Abs",

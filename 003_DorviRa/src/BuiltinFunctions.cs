@@ -433,10 +433,10 @@ namespace DorviRa
             while(loopReg.LargerThan(ref zero))
             {
                 aArgs[3].Evaluate(ref bodyReg);
-                aArgs[1].Evaluate(ref loopReg);
-                // Step is evaluated once before the loop and added after the condition check, so
-                // the condition is re-tested before the step is applied.
+                // Step is evaluated once before the loop and applied before the condition is
+                // re-tested.
                 var.value.Add(ref indexReg);
+                aArgs[1].Evaluate(ref loopReg);
             }
 
             return bodyReg;

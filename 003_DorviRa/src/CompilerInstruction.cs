@@ -30,7 +30,7 @@ namespace DorviRa
 
                 case ScriptValueType.Variable:
                     ScriptVariable v = (ScriptVariable)value.value;
-                    aResult = v.value;
+                    aResult = new ScriptValue(v.value);
                     break;
 
                 case ScriptValueType.FunctionCall:

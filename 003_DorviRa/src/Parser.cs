@@ -13,7 +13,8 @@ namespace DorviRa
         internal static ParseElement ParseScript(string aScript)
         {
             // State is static, so concurrent parses would interfere.
-            parenCount = 0;
+            // The implicit outer body element counts as one open paren.
+            parenCount = 1;
             lineCount = 0;
             parseErrors.Clear();
             // The implicit "body" head and closing paren make the whole script one call; the
@@ -67,7 +68,9 @@ namespace DorviRa
 
                     // The first token becomes the element's head, so "()" or a leading close paren
                     // throws on the empty list.
-                    parenCount--;
+                    // Only a real close paren counts; the end of the input closes without one.
+                    if (readChar == ')')
+                        parenCount--;
                     {
                         aCurrentElement.value = subElements[0].value;
                         subElements.RemoveAt(0);

@@ -11,7 +11,8 @@ namespace JalnoTix
 
         internal static ParseElement ParseScript(String aScript)
 		{
-			parenCount = 0;
+			// The implicit outer body element counts as one open paren.
+			parenCount = 1;
             lineCount = 0;
             parseErrors.Clear();
 			// Wraps the whole script in one body element. The parser's first '(' is implied, and
@@ -52,7 +53,9 @@ namespace JalnoTix
 						recurseElements.Add(new ParseElement(currentWord));
 						currentWord = "";
 					}
-					parenCount--;
+					// Only a real close paren counts; the end of the input closes without one.
+					if (readCurrent == ')')
+						parenCount--;
 					// The first word of an element is its head, the operator or name, and the rest
 					// become its children. An empty () throws here.
 					aCurrentElement.value = recurseElements[0].value;
