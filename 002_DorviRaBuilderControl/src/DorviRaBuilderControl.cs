@@ -100,7 +100,7 @@ namespace DorviRaBuilderControl
             {
                 addItem.Text = ((BuilderBlock)obj).Description;
             }
-            p.Hide();
+            p.Close();
         }
 
         private void commandListView_ItemDrag(object sender, ItemDragEventArgs e)

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using D = DorviRa.Builder.BlockTypes;
+using J = JalnoTix.Builder;
+
+namespace Tests
+{
+    // Each control is hosted in a shown Form, as a program hosts it (under Xvfb where there is no display).
+    public class ControlTests
+    {
+        static Form Host(UserControl aControl)
+        {
+            Form form = new Form();
+            aControl.Dock = DockStyle.Fill;
+            form.Controls.Add(aControl);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        static TabControl Palette(UserControl aControl) { return aControl.Controls[0].Controls.OfType<TabControl>().Single(); }
+        static ListView List(UserControl aControl) { return aControl.Controls[0].Controls.OfType<ListView>().Single(); }
+
+        static void Menu(UserControl aControl, int aSelected, string aCommand)
+        {
+            ListView list = List(aControl);
+            list.Items[aSelected].Selected = true;
+            list.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == aCommand).PerformClick();
+            list.SelectedItems.Clear();
+        }
+
+        static void AssertPalette(UserControl aControl)
+        {
+            Dictionary<string, string> tabs = Palette(aControl).TabPages.Cast<TabPage>().ToDictionary(t => t.Text,
+                t => string.Join(",", ((ListView)t.Controls[0]).Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(n => n)));
+            Assert.Equal(3, tabs.Count);
+            Assert.Equal("Cond,Rand Cond", tabs["Condition"]);
+            Assert.Equal("Close,Open,Script", tabs["Misc"]);
+            Assert.Equal("Set Var", tabs["Variable"]);
+        }
+
+        // Drops a palette block (Copy) or a list item (Move) on the list item at aTarget, or past the end.
+        static void Drop(UserControl aControl, ListViewItem aItem, DragDropEffects aEffect, int aTarget)
+        {
+            ListView list = List(aControl);
+            Point at = aTarget < list.Items.Count ? list.Items[aTarget].Bounds.Location + new Size(2, 2) : new Point(2, list.Height - 3);
+            at = list.PointToScreen(at);
+            DragEventArgs e = new DragEventArgs(new DataObject(aItem), 0, at.X, at.Y, aEffect, aEffect);
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { e });
+        }
+
+        static ListViewItem PaletteItem(UserControl aControl, string aName)
+        {
+            return Palette(aControl).TabPages.Cast<TabPage>().SelectMany(t => ((ListView)t.Controls[0]).Items.Cast<ListViewItem>()).Single(i => i.Text == aName);
+        }
+
+        // Runs the Edit command; while its dialog is up, fills the first field and presses OK.
+        // Returns whether OK ended the dialog by itself.
+        static bool EditFirstField(UserControl aControl, int aSelected, string aText)
+        {
+            Form dialog = null;
+            int ticks = 0;
+            bool endedByOk = true;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                if (dialog == null)
+                {
+                    dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text.StartsWith("New "));
+                    if (dialog == null) return;
+                    dialog.Controls.OfType<TextBox>().First().Text = aText;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                }
+                else if (++ticks == 40)
+                {
+                    endedByOk = false;
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            Menu(aControl, aSelected, "Edit");
+            timer.Dispose();
+            return endedByOk;
+        }
+
+        [Fact]
+        public void DorviRaControlBuildsPaletteAndEditsTheList()
+        {
+            DorviRaBuilderControl.DorviRaBuilderControl control = new DorviRaBuilderControl.DorviRaBuilderControl();
+            using (Host(control))
+            {
+                AssertPalette(control);
+
+                D.BuilderBlock a = new D.SetVariableBlock("a", "1"), b = new D.OpenBlock(), c = new D.CloseBlock();
+                control.SetBlockList(new List<D.BuilderBlock> { a, b, c });
+                Assert.Equal(new[] { a, b, c }, control.GetBlockList());
+
+                Menu(control, 1, "Move Up");
+                Assert.Equal(new[] { b, a, c }, control.GetBlockList());
+                Menu(control, 1, "Move Down");
+                Menu(control, 2, "Move Down");
+                Assert.Equal(new[] { b, c, a }, control.GetBlockList());
+                Menu(control, 0, "Delete");
+                Assert.Equal(new[] { c, a }, control.GetBlockList());
+
+                Drop(control, PaletteItem(control, "Open"), DragDropEffects.Copy, 1);
+                Drop(control, List(control).Items[0], DragDropEffects.Move, 3);
+                List<D.BuilderBlock> blocks = control.GetBlockList();
+                Assert.IsType<D.OpenBlock>(blocks[0]);
+                Assert.Equal(new[] { a, c }, blocks.Skip(1));
+
+                Assert.True(EditFirstField(control, 1, "b"));
+                Assert.Equal("b = 1", List(control).Items[1].Text);
+                Assert.Equal("(set b 1)", blocks[1].ToString());
+            }
+        }
+
+        [Fact]
+        public void JalnoTixControlIsEnabledByABlockListAndEditsIt()
+        {
+            DorviRaBuilderControl.JalnoTixBuilderControl control = new DorviRaBuilderControl.JalnoTixBuilderControl();
+            using (Host(control))
+            {
+                Assert.False(control.Enabled);
+                AssertPalette(control);
+
+                J.BuilderBlock a = new J.SetVariableBlock("a", "1"), b = new J.OpenBlock(), c = new J.CloseBlock();
+                control.SetBlockList(new List<J.BuilderBlock> { a, b, c });
+                Assert.True(control.Enabled);
+                Assert.Equal(new[] { a, b, c }, control.GetBlockList());
+
+                Menu(control, 1, "Move Up");
+                Assert.Equal(new[] { b, a, c }, control.GetBlockList());
+                Menu(control, 1, "Move Down");
+                Menu(control, 2, "Move Down");
+                Assert.Equal(new[] { b, c, a }, control.GetBlockList());
+                Menu(control, 0, "Delete");
+                Assert.Equal(new[] { c, a }, control.GetBlockList());
+
+                Drop(control, PaletteItem(control, "Open"), DragDropEffects.Copy, 1);
+                Drop(control, List(control).Items[0], DragDropEffects.Move, 3);
+                List<J.BuilderBlock> blocks = control.GetBlockList();
+                Assert.IsType<J.OpenBlock>(blocks[0]);
+                Assert.Equal(new[] { a, c }, blocks.Skip(1));
+
+                Assert.True(EditFirstField(control, 1, "b"));
+                Assert.Equal("b = 1", List(control).Items[1].Text);
+
+                control.SetBlockList(null);
+                Assert.False(control.Enabled);
+                Assert.Empty(control.GetBlockList());
+            }
+        }
+    }
+}
