@@ -88,6 +88,29 @@ namespace Tests
             return endedByOk;
         }
 
+        // On the list a, b, c: the context menu's Move Up, Move Down and Delete, a palette drop of
+        // Open, a move inside the list, then Edit on a block in place.
+        static void AssertListEditing(UserControl aControl, Func<List<object>> aBlocks, Type aOpenType, object a, object b, object c)
+        {
+            Menu(aControl, 1, "Move Up");
+            Assert.Equal(new[] { b, a, c }, aBlocks());
+            Menu(aControl, 1, "Move Down");
+            Menu(aControl, 2, "Move Down");
+            Assert.Equal(new[] { b, c, a }, aBlocks());
+            Menu(aControl, 0, "Delete");
+            Assert.Equal(new[] { c, a }, aBlocks());
+
+            Drop(aControl, PaletteItem(aControl, "Open"), DragDropEffects.Copy, 1);
+            Drop(aControl, List(aControl).Items[0], DragDropEffects.Move, 3);
+            List<object> blocks = aBlocks();
+            Assert.IsType(aOpenType, blocks[0]);
+            Assert.Equal(new[] { a, c }, blocks.Skip(1));
+
+            Assert.True(EditFirstField(aControl, 1, "b"));
+            Assert.Equal("b = 1", List(aControl).Items[1].Text);
+            Assert.Equal("(set b 1)", blocks[1].ToString());
+        }
+
         [Fact]
         public void DorviRaControlBuildsPaletteAndEditsTheList()
         {
@@ -100,23 +123,7 @@ namespace Tests
                 control.SetBlockList(new List<D.BuilderBlock> { a, b, c });
                 Assert.Equal(new[] { a, b, c }, control.GetBlockList());
 
-                Menu(control, 1, "Move Up");
-                Assert.Equal(new[] { b, a, c }, control.GetBlockList());
-                Menu(control, 1, "Move Down");
-                Menu(control, 2, "Move Down");
-                Assert.Equal(new[] { b, c, a }, control.GetBlockList());
-                Menu(control, 0, "Delete");
-                Assert.Equal(new[] { c, a }, control.GetBlockList());
-
-                Drop(control, PaletteItem(control, "Open"), DragDropEffects.Copy, 1);
-                Drop(control, List(control).Items[0], DragDropEffects.Move, 3);
-                List<D.BuilderBlock> blocks = control.GetBlockList();
-                Assert.IsType<D.OpenBlock>(blocks[0]);
-                Assert.Equal(new[] { a, c }, blocks.Skip(1));
-
-                Assert.True(EditFirstField(control, 1, "b"));
-                Assert.Equal("b = 1", List(control).Items[1].Text);
-                Assert.Equal("(set b 1)", blocks[1].ToString());
+                AssertListEditing(control, () => control.GetBlockList().ToList<object>(), typeof(D.OpenBlock), a, b, c);
             }
         }
 
@@ -134,22 +141,7 @@ namespace Tests
                 Assert.True(control.Enabled);
                 Assert.Equal(new[] { a, b, c }, control.GetBlockList());
 
-                Menu(control, 1, "Move Up");
-                Assert.Equal(new[] { b, a, c }, control.GetBlockList());
-                Menu(control, 1, "Move Down");
-                Menu(control, 2, "Move Down");
-                Assert.Equal(new[] { b, c, a }, control.GetBlockList());
-                Menu(control, 0, "Delete");
-                Assert.Equal(new[] { c, a }, control.GetBlockList());
-
-                Drop(control, PaletteItem(control, "Open"), DragDropEffects.Copy, 1);
-                Drop(control, List(control).Items[0], DragDropEffects.Move, 3);
-                List<J.BuilderBlock> blocks = control.GetBlockList();
-                Assert.IsType<J.OpenBlock>(blocks[0]);
-                Assert.Equal(new[] { a, c }, blocks.Skip(1));
-
-                Assert.True(EditFirstField(control, 1, "b"));
-                Assert.Equal("b = 1", List(control).Items[1].Text);
+                AssertListEditing(control, () => control.GetBlockList().ToList<object>(), typeof(J.OpenBlock), a, b, c);
 
                 control.SetBlockList(null);
                 Assert.False(control.Enabled);
