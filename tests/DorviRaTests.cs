@@ -17,19 +17,27 @@ namespace Tests
         {
             Script script = Compile(
                 "(defun Factorial n (if (<= n 1) 1 (* n (Factorial (- n 1)))))\n" +
+                "(defun Fib n (if (< n 2) n (+ (Fib (- n 1)) (Fib (- n 2)))))\n" +
+                "(defun Swap a b c (if (> c 0) (Swap b a (- c 1)) (- a b)))\n" +
                 "(set total 0)\n" +
                 "(for (set i 0) (< i 5) 1 (set total (+ total i)))\n" +
                 "(set w 0)\n" +
                 "(while (< w total) (set w (+ w 4)))\n" +
                 "(set t (new ~DorviRaTester.TestClass 30))\n" +
-                "(call t 'Damage' 10)\n" +
+                "(set d 10)\n" +
+                "(call t 'Damage' d)\n" +
                 "(call ~DorviRaTester.TestClass 'DoSomethingStatic' 2)\n" +
                 "(set t 'Health' (+ (get t 'Health') 1))\n" +
-                "(if (&& (== total 10) (!= 'a' 'b')) (+ (Factorial 3) (/ 7 2) (get t 'Health') w 0.5) 'no')");
+                "(set sb (new ~System.Text.StringBuilder 'abc'))\n" +
+                "(if (&& (== total 10) (!= 'a' 'b')) (+ (Factorial 3) (/ 7 2) (get t 'Health') w (get sb 'Length') 0.5) 'no')");
 
             Assert.Empty(DorviRaCompiler.Inst.Errors);
-            Assert.Equal(6 + 3 + 41 + 12 + 0.5f, script.Run().value);
+            Assert.Equal(6 + 3 + 41 + 12 + 3 + 0.5f, script.Run().value);
             Assert.Equal(120, script.CallFunction("Factorial", 5).value);
+            // A recursive call leaves the caller's parameters as they were, also when it passes them
+            // back in another order.
+            Assert.Equal(55, script.CallFunction("Fib", 10).value);
+            Assert.Equal(1, script.CallFunction("Swap", 1, 2, 1).value);
         }
 
         [Fact]
@@ -49,10 +57,13 @@ namespace Tests
             Assert.Null(Compile("(+ 1 (* 2 3)"));
             Assert.Equal("Not enough close parentheses! Missing 1", Assert.Single(DorviRaCompiler.Inst.Errors));
 
-            Compile("(nothing 1) (Math.Abs 2) ~DorviRa.NoSuchType");
+            Assert.Null(Compile("(+ 1 ())"));
+            Assert.Equal("Empty parentheses are not allowed!", Assert.Single(DorviRaCompiler.Inst.Errors));
+
+            Compile("(nothing 1) (Math.Abs 2) ~DorviRa.NoSuchType ~NoSuchAssembly.Type");
             Assert.Equal(new[] { "Could not find function 'nothing'",
                 "The '.' operator is not supported in this context - Math.Abs",
-                "Variable type not found!: ~DorviRa.NoSuchType" }, DorviRaCompiler.Inst.Errors);
+                "Variable type not found!: ~DorviRa.NoSuchType", "Variable type not found!: ~NoSuchAssembly.Type" }, DorviRaCompiler.Inst.Errors);
         }
 
         [Fact]

@@ -29,18 +29,26 @@ namespace Tests
         {
             FScript script = Compile(
                 "(defun Square n (* n n))\n" +
+                "(defun Fib n (if (< n 2) n (+ (Fib (- n 1)) (Fib (- n 2)))))\n" +
+                "(defun Swap a b c (if (> c 0) (Swap b a (- c 1)) (- a b)))\n" +
                 "(set total 0)\n" +
                 "(for (set i 0) (< i 5) 1 (set total (+ total i)))\n" +
                 "(while (< total 20) (set total (+ total 5)))\n" +
                 "(set t (new ~JalnoTixTester.TestClass 30))\n" +
-                "(call t 'Damage' 10)\n" +
+                "(set d 10)\n" +
+                "(call t 'Damage' d)\n" +
                 "(call ~JalnoTixTester.TestClass 'DoSomethingStatic' 2)\n" +
                 "(set t 'Health' (+ (get t 'Health') 1))\n" +
-                "(if (&& (== total 20) (!= 'a' 'b')) (+ (Square 3) (/ 7 2) (get t 'Health') 0.5) 'no')");
+                "(set sb (new ~System.Text.StringBuilder 'abc'))\n" +
+                "(if (&& (== total 20) (!= 'a' 'b')) (+ (Square 3) (/ 7 2) (get t 'Health') (get sb 'Length') 0.5) 'no')");
 
             Assert.Empty(JalnoTixCompiler.Inst.Errors);
-            Assert.Equal(9 + 3 + 41 + 0.5f, script.Run().value);
+            Assert.Equal(9 + 3 + 41 + 3 + 0.5f, script.Run().value);
             Assert.Equal(16, script.CallFunction("Square", 4).value);
+            // A recursive call leaves the caller's parameters as they were, also when it passes them
+            // back in another order.
+            Assert.Equal(55, script.CallFunction("Fib", 10).value);
+            Assert.Equal(1, script.CallFunction("Swap", 1, 2, 1).value);
         }
 
         [Fact]
@@ -51,6 +59,9 @@ namespace Tests
 
             Assert.Null(Compile("(+ 1 (* 2 3)"));
             Assert.Equal("Not enough close parentheses! Missing 1", Assert.Single(JalnoTixCompiler.Inst.Errors));
+
+            Assert.Null(Compile("(+ 1 ())"));
+            Assert.Equal("Empty parentheses are not allowed!", Assert.Single(JalnoTixCompiler.Inst.Errors));
 
             Compile("(nothing 1) (Math.Abs 2) ~JalnoTix.NoSuchType");
             Assert.Equal(new[] { "Could not find function 'nothing'",

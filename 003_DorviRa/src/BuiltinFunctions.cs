@@ -318,14 +318,19 @@ namespace DorviRa
             if (aArgs[0].value.type == ScriptValueType.Variable)
             {
                 ScriptVariable var = (ScriptVariable)aArgs[0].value.value;
-                // Instance-call args are passed unevaluated, and variable args are passed as the
-                // ScriptVariable itself, unlike the static path which unwraps them.
+                // Instance-call args are passed unevaluated; variable args are unwrapped to their
+                // values, as on the static path.
                 MethodInfo meth = var.value.value.GetType().GetMethod((string)aArgs[1].value.value);
 
                 Object[] Args = new Object[aArgs.Length - 2];
                 //skip var/method, note the change in loop range and args
                 for (int i = 2; i < aArgs.Length; i++)
-                    Args[i - 2] = aArgs[i].value.value;
+                {
+                    if (aArgs[i].value.type == ScriptValueType.Variable)
+                        Args[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
+                    else
+                        Args[i - 2] = aArgs[i].value.value;
+                }
 
                 return new ScriptValue(meth.Invoke(var.value.value, Args));
             }

@@ -8,8 +8,7 @@ namespace DorviRa
         internal CompilerInstruction[] instructions;
 
         /// <summary>
-        /// Writes the result through the ref, so FunctionCall stores argument values straight into
-        /// the callee's parameter variables.
+        /// Writes the result through the ref, so a caller can evaluate straight into its register.
         /// </summary>
         public void Evaluate(ref ScriptValue aResult)
         {
@@ -36,15 +35,30 @@ namespace DorviRa
                 case ScriptValueType.FunctionCall:
                     CompiledFunction f = (CompiledFunction)value.value;
 
-                    // Arguments are evaluated into shared variables, so a recursive call
-                    // overwrites the caller's parameters.
+                    // Every argument is evaluated before any parameter is set, and the caller's
+                    // parameter values are swapped back in after the call, so a recursive call
+                    // does not overwrite them.
+                    ScriptValue[] args = new ScriptValue[f.arguments.Length];
                     for (int i = 0; i < f.arguments.Length; i++)
-                        instructions[i].Evaluate(ref f.arguments[i].value);
+                    {
+                        args[i] = new ScriptValue(0);
+                        instructions[i].Evaluate(ref args[i]);
+                    }
+
+                    for (int i = 0; i < f.arguments.Length; i++)
+                    {
+                        ScriptValue callerValue = f.arguments[i].value;
+                        f.arguments[i].value = args[i];
+                        args[i] = callerValue;
+                    }
 
                     // Statement results are chained into aResult, leaving the last one as the
                     // call's value.
                     for (int i = f.arguments.Length; i < f.rootInstruction.instructions.Length; i++)
                         f.rootInstruction.instructions[i].Evaluate(ref aResult);
+
+                    for (int i = 0; i < f.arguments.Length; i++)
+                        f.arguments[i].value = args[i];
 
                     break;
 

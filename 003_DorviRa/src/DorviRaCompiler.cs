@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
@@ -222,8 +223,8 @@ namespace DorviRa
                 bool b_int = false;
                 bool b_float = false;
 
-                // int is tried first so "3" stays an integer; "3.5" falls to float. Strings that
-                // parse as neither go on to the other checks.
+                // int is tried first so "3" stays an integer; "3.5" falls to float, read with a dot
+                // whatever the culture. Strings that parse as neither go on to the other checks.
                 try
                 {
                     parsedInt = int.Parse(aElement.value);
@@ -233,7 +234,7 @@ namespace DorviRa
                 {
                     try
                     {
-                        parsedFloat = float.Parse(aElement.value);
+                        parsedFloat = float.Parse(aElement.value, CultureInfo.InvariantCulture);
                         b_float = true;
                     }
                     catch
@@ -263,16 +264,26 @@ namespace DorviRa
 
                 else if (aElement.value.StartsWith("~"))
                 {
-                    // A "~" prefix names a CLR type; the part before the first dot is loaded as an
-                    // assembly name, e.g. "~System.Text.StringBuilder" loads "System".
+                    // A "~" prefix names a CLR type; one that Type.GetType does not find is looked
+                    // up in the assembly named by the part before the first dot, e.g.
+                    // "~DorviRaTester.TestClass" loads "DorviRaTester".
                     string typeName = aElement.value.Remove(0, 1);
                     result.type = ScriptValueType.Type;
                     result.value = Type.GetType(typeName);
 
                     string[] ass = typeName.Split('.');
                     // Assembly.Load throws rather than returning null when the name does not
-                    // resolve.
-                    Assembly assembly = Assembly.Load(ass[0]);
+                    // resolve; the type is then reported as not found.
+                    Assembly assembly = null;
+                    try
+                    {
+                        if (result.value == null)
+                            assembly = Assembly.Load(ass[0]);
+                    }
+                    catch
+                    {
+
+                    }
                     if (assembly != null)
                         result.value = assembly.GetType(typeName);
 

@@ -66,16 +66,18 @@ namespace DorviRa
                         currentElement = "";
                     }
 
-                    // The first token becomes the element's head, so "()" or a leading close paren
-                    // throws on the empty list.
+                    // The first token becomes the element's head; "()" has none and is reported.
                     // Only a real close paren counts; the end of the input closes without one.
                     if (readChar == ')')
                         parenCount--;
+                    if (subElements.Count > 0)
                     {
                         aCurrentElement.value = subElements[0].value;
                         subElements.RemoveAt(0);
                         aCurrentElement.subElements = subElements;
                     }
+                    else
+                        parseErrors.Add("Empty parentheses are not allowed!");
 
                     return;
                 }

@@ -241,8 +241,8 @@ namespace JalnoTix
     internal static ScriptValue Call(CompilerInstruction[] aArgs)
     {
       ScriptValue ret = new ScriptValue(0);
-      // Methods are looked up by name alone. For a variable, the arguments are passed raw. For a
-      // type, the call is static and variable arguments are first replaced by their values.
+      // Methods are looked up by name alone. For a variable the call is on its object, for a type
+      // it is static; either way variable arguments are first replaced by their values.
       if (aArgs[0].value.type == ScriptValueType.Variable)
       {
 				ScriptVariable toget = (ScriptVariable)aArgs[0].value.value;
@@ -250,7 +250,10 @@ namespace JalnoTix
 				Object[] invokeArgus = new Object[aArgs.Length - 2];
 				for (int i = 2; i < aArgs.Length; i++)
 				{
-					invokeArgus[i - 2] = aArgs[i].value.value;
+					if (aArgs[i].value.type == ScriptValueType.Variable)
+						invokeArgus[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
+					else
+						invokeArgus[i - 2] = aArgs[i].value.value;
 				}
 				return new ScriptValue(met.Invoke(toget.value.value, invokeArgus));
       }

@@ -29,17 +29,26 @@ namespace JalnoTix
         case ScriptValueType.FunctionCall:
           CompiledFunction compFunc = (CompiledFunction)value.value;
           //Set the values for all the arguments
+          ScriptValue[] argValues = new ScriptValue[compFunc.arguments.Length];
           for (int i = 0; i < compFunc.arguments.Length; i++)
           {
-            // Arguments are evaluated and assigned one at a time, so a later argument sees the
-            // earlier ones already set.
-            compFunc.arguments[i].value = instructions[i].Evaluate();
+            // Every argument is evaluated before any is assigned, and the caller's values are
+            // swapped back in after the call, so a recursive call does not overwrite them.
+            argValues[i] = instructions[i].Evaluate();
+          }
+          for (int i = 0; i < compFunc.arguments.Length; i++)
+          {
+            ScriptValue callerValue = compFunc.arguments[i].value;
+            compFunc.arguments[i].value = argValues[i];
+            argValues[i] = callerValue;
           }
           //Now run all the instructions
           for (int i = compFunc.arguments.Length; i < compFunc.rootInstruction.instructions.Length; i++)
           {
             evalValue = compFunc.rootInstruction.instructions[i].Evaluate();
           }
+          for (int i = 0; i < compFunc.arguments.Length; i++)
+            compFunc.arguments[i].value = argValues[i];
           break;
         default:
           JalnoTixCompiler.Inst.ThrowException("Unsupported ScriptValueType was evaluated! " + value);

@@ -197,7 +197,7 @@ namespace JalnoTix
 			{
 				lReturnValue.type = ScriptValueType.Function;
 				
-				if(aElement.subElements.Count > 0)
+				if(aElement.subElements != null && aElement.subElements.Count > 0)
 				{
 					aFunctionNames.Add(aElement.subElements[0].value);
 					lReturnValue.value = aElement.subElements[0].value;
@@ -220,7 +220,7 @@ namespace JalnoTix
 					try
 					{ 
 						// int is tried first so that "3" stays an integer and "3.5" falls through
-						// to float. Both parses use the current culture.
+						// to float, which reads a dot as the decimal point whatever the culture.
 						result2 = int.Parse(aElement.value);
 						resultB1 = true;
 					}
@@ -228,7 +228,7 @@ namespace JalnoTix
 					{
 						try
 						{
-							result = float.Parse(aElement.value);
+							result = float.Parse(aElement.value, System.Globalization.CultureInfo.InvariantCulture);
 							resultB2 = true;
 						}
 						catch { /* This isn't a number */ }
@@ -254,8 +254,7 @@ namespace JalnoTix
 					else if(aElement.value.StartsWith("~"))
 					{
 						// "~Name.Space.Type" is resolved by loading an assembly named after the
-						// first dotted segment; a value from Type.GetType is replaced whenever
-						// that assembly loads.
+						// first dotted segment, unless Type.GetType already found the type.
 						string type = aElement.value.Remove(0, 1);
 						lReturnValue.type = ScriptValueType.Type;
 						lReturnValue.value = Type.GetType(type);
@@ -264,7 +263,8 @@ namespace JalnoTix
 						string[] namespaceArray = type.Split('.');
 						try
 						{
-							lTargetAssembly = System.Reflection.Assembly.Load(namespaceArray[0]);
+							if(lReturnValue.value == null)
+								lTargetAssembly = System.Reflection.Assembly.Load(namespaceArray[0]);
 						}
 						catch 
 						{

@@ -57,7 +57,12 @@ namespace JalnoTix
 					if (readCurrent == ')')
 						parenCount--;
 					// The first word of an element is its head, the operator or name, and the rest
-					// become its children. An empty () throws here.
+					// become its children. An empty () has no head and is reported.
+					if (recurseElements.Count == 0)
+					{
+						parseErrors.Add("Empty parentheses are not allowed!");
+						return;
+					}
 					aCurrentElement.value = recurseElements[0].value;
 					recurseElements.RemoveAt(0);
 					aCurrentElement.subElements = recurseElements;
