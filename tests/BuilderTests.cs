@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using Xunit;
 using D = DorviRa.Builder.BlockTypes;
 using J = JalnoTix.Builder;
@@ -27,6 +29,12 @@ namespace Tests
             Assert.Equal(11, script.CallFunction("Twice", 5).value);
             Assert.Equal("(set x 3)\r\n".Replace("\r\n", Environment.NewLine),
                 DorviRa.Builder.ScriptBuilder.Instance.BuildScript(new List<D.BuilderBlock> { new D.SetVariableBlock("x", "3") }));
+
+            // An Open block with a Close block of its own holds every block up to it.
+            script = DorviRa.DorviRaCompiler.Inst.Compile(DorviRa.Builder.ScriptBuilder.Instance.BuildScript(new List<D.BuilderBlock> {
+                new D.SetVariableBlock("y", "0"), new D.OpenBlock(), new D.SetVariableBlock("y", "1"),
+                new D.SetVariableBlock("y", "(+ y 1)"), new D.CloseBlock(), new D.ScriptBlock("y") }));
+            Assert.Equal(2, script.Run().value);
         }
 
         [Fact]
@@ -45,6 +53,29 @@ namespace Tests
 
             Assert.Empty(JalnoTix.JalnoTixCompiler.Inst.Errors);
             Assert.Equal(11, script.CallFunction("Twice", 5).value);
+        }
+
+        [Fact]
+        public void DecimalsKeepTheirDotUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                // Rand Cond with min = max = 2.5 and threshold 2.25 is true only when both are read as written.
+                D.BuilderBlock dRand = (D.BuilderBlock)Activator.CreateInstance(
+                    typeof(D.BuilderBlock).Assembly.GetType("DorviRa.Builder.BlockTypes.RandomCondBlock"), 2.25f, 2.5f, 2.5f);
+                string dText = DorviRa.Builder.ScriptBuilder.Instance.BuildScript(new List<D.BuilderBlock> {
+                    new D.SetVariableBlock("x", "0"), dRand, new D.SetVariableBlock("x", "0.5"), new D.ScriptBlock("(* x 3)") });
+                Assert.Equal(1.5f, DorviRa.DorviRaCompiler.Inst.Compile(dText).Run().value);
+
+                J.BuilderBlock jRand = (J.BuilderBlock)Activator.CreateInstance(
+                    typeof(J.BuilderBlock).Assembly.GetType("JalnoTix.Builder.RandomCondBlock"), 2.25f, 2.5f, 2.5f);
+                string jText = JalnoTix.Builder.ScriptBuilder.Instance.BuildScript(new List<J.BuilderBlock> {
+                    new J.SetVariableBlock("x", "0"), jRand, new J.SetVariableBlock("x", "0.5"), new J.ScriptBlock("(* x 3)") });
+                Assert.Equal(1.5f, JalnoTix.JalnoTixCompiler.Inst.Compile(jText).Run().value);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
     }
 }

@@ -54,7 +54,8 @@ namespace DorviRa.Builder
 
         /// <summary>
         /// Indents each block by the current open depth; a Close block dedents before it is
-        /// written.
+        /// written. An Open block followed by a self-contained one is closed after it only when the
+        /// Close blocks still to come cannot close every open level.
         /// </summary>
         private void BuildScript(List<BuilderBlock> aBlocks, StringBuilder aBuilder)
         {
@@ -76,7 +77,8 @@ namespace DorviRa.Builder
                     indentCount++;
                     indent += "\t";
                 }
-                else if (aBlocks[i].ParenType == ParenType.SelfContained && i >= 1 && aBlocks[i - 1].ParenType == ParenType.Open)
+                else if (aBlocks[i].ParenType == ParenType.SelfContained && i >= 1 && aBlocks[i - 1].ParenType == ParenType.Open
+                    && aBlocks.Skip(i + 1).Count(b => b.ParenType == ParenType.Close) < indentCount)
                 {
                     indentCount--;
                     indent = indent.Remove(0, 1);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 
 namespace JalnoTix.Builder
@@ -73,17 +74,18 @@ namespace JalnoTix.Builder
     public override string ToString()
     {
       // Scales rand from [0, 1) into [min, max). For example min 2 and max 5 produce (+ 2 (* rand
-      // 3)). The simpler forms are used when the range starts at 0 or is exactly 0 to 1.
+      // 3)). The simpler forms are used when the range starts at 0 or is exactly 0 to 1. Numbers
+      // are written with a dot whatever the culture, as the script reads them.
       if (min == 0)
       {
         if (max == 1)
-          return "(if (> rand " + threshold + ") ";
+          return "(if (> rand " + threshold.ToString(CultureInfo.InvariantCulture) + ") ";
         else
-          return "(if (> (* rand " + max + ") " + threshold + ") ";
+          return "(if (> (* rand " + max.ToString(CultureInfo.InvariantCulture) + ") " + threshold.ToString(CultureInfo.InvariantCulture) + ") ";
       }
       else
       {
-        return "(if (> (+ " + min + " (* rand " + (max - min) + ")) " + threshold + ") ";
+        return "(if (> (+ " + min.ToString(CultureInfo.InvariantCulture) + " (* rand " + (max - min).ToString(CultureInfo.InvariantCulture) + ")) " + threshold.ToString(CultureInfo.InvariantCulture) + ") ";
       }
     }
 

@@ -16,7 +16,8 @@ namespace DorviRa.Builder.BlockTypes
         public override string ToString()
         {
             // Emitted without a closing paren; ScriptBuilder indents the following blocks one tab
-            // until a Close block, or closes it itself when one self-contained block follows.
+            // until a Close block, or closes it itself after one self-contained block when no
+            // Close block is left for it.
             return "(body";
         }
 

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace DorviRa.Builder.BlockTypes
 {
     /// <summary>
@@ -34,15 +36,14 @@ namespace DorviRa.Builder.BlockTypes
             if (min == 0.0)
             {
                 if (max == 1.0)
-                    return "(if (> rand " + threshold + ") ";
+                    return "(if (> rand " + threshold.ToString(CultureInfo.InvariantCulture) + ") ";
                 else
-                    return "(if (> (* rand " + max + ") " + threshold + ") ";
+                    return "(if (> (* rand " + max.ToString(CultureInfo.InvariantCulture) + ") " + threshold.ToString(CultureInfo.InvariantCulture) + ") ";
             }
             else
             {
-                // Floats are written via ToString under the current culture, so a comma decimal
-                // separator would change the script text.
-                return "(if (> (+ " + min + " (* rand " + (max - min) + ")) " + threshold + ") ";
+                // Floats are written with a dot whatever the culture, as the script reads them.
+                return "(if (> (+ " + min.ToString(CultureInfo.InvariantCulture) + " (* rand " + (max - min).ToString(CultureInfo.InvariantCulture) + ")) " + threshold.ToString(CultureInfo.InvariantCulture) + ") ";
             }
         }
 
