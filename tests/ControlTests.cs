@@ -59,13 +59,14 @@ namespace Tests
             return Palette(aControl).TabPages.Cast<TabPage>().SelectMany(t => ((ListView)t.Controls[0]).Items.Cast<ListViewItem>()).Single(i => i.Text == aName);
         }
 
-        // Runs the Edit command; while its dialog is up, fills the first field and presses OK.
-        // Returns whether OK ended the dialog by itself.
-        static bool EditFirstField(UserControl aControl, int aSelected, string aText)
+        // Opens a block's dialog with aOpen; while it is up, fills its first fields with aTexts and
+        // presses OK. Returns "ended" when OK ended the dialog, "message" when OK showed a message
+        // box over it and left it open, or "open" when it stayed open without one; this closes both.
+        static string PressOk(Action aOpen, params string[] aTexts)
         {
             Form dialog = null;
             int ticks = 0;
-            bool endedByOk = true;
+            string outcome = "ended";
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
@@ -73,19 +74,27 @@ namespace Tests
                 {
                     dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text.StartsWith("New "));
                     if (dialog == null) return;
-                    dialog.Controls.OfType<TextBox>().First().Text = aText;
-                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    TextBox[] fields = dialog.Controls.OfType<TextBox>().ToArray();
+                    for (int i = 0; i < aTexts.Length; i++)
+                        fields[i].Text = aTexts[i];
+                    // Pressed from the message loop, so that this timer ticks on under a message box.
+                    dialog.BeginInvoke((Action)dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick);
                 }
-                else if (++ticks == 40)
+                else if (Application.OpenForms.Cast<Form>().Any(f => f.Owner == dialog))
                 {
-                    endedByOk = false;
+                    outcome = "message";
+                    Application.OpenForms.Cast<Form>().First(f => f.Owner == dialog).Close();
+                }
+                else if (outcome == "message" || ++ticks == 40)
+                {
+                    outcome = outcome == "message" ? outcome : "open";
                     dialog.Close();
                 }
             };
             timer.Start();
-            Menu(aControl, aSelected, "Edit");
+            aOpen();
             timer.Dispose();
-            return endedByOk;
+            return outcome;
         }
 
         // On the list a, b, c: the context menu's Move Up, Move Down and Delete, a palette drop of
@@ -106,9 +115,19 @@ namespace Tests
             Assert.IsType(aOpenType, blocks[0]);
             Assert.Equal(new[] { a, c }, blocks.Skip(1));
 
-            Assert.True(EditFirstField(aControl, 1, "b"));
+            Assert.Equal("ended", PressOk(() => Menu(aControl, 1, "Edit"), "b"));
             Assert.Equal("b = 1", List(aControl).Items[1].Text);
             Assert.Equal("(set b 1)", blocks[1].ToString());
+
+            // Text that is no number is reported and leaves the dialog open: a dropped block is not
+            // inserted, and a block edited in place keeps every value.
+            Assert.Equal("ended", PressOk(() => Drop(aControl, PaletteItem(aControl, "Rand Cond"), DragDropEffects.Copy, 0), "2", "3", "1"));
+            string text = aBlocks()[0].ToString();
+            Assert.Equal("message", PressOk(() => Drop(aControl, PaletteItem(aControl, "Rand Cond"), DragDropEffects.Copy, 0), "x"));
+            Assert.Equal("message", PressOk(() => Menu(aControl, 0, "Edit"), "4", "x"));
+            Assert.Equal(4, aBlocks().Count);
+            Assert.Equal(text, aBlocks()[0].ToString());
+            Assert.Equal("If random 2-3 > 1", List(aControl).Items[0].Text);
         }
 
         [Fact]

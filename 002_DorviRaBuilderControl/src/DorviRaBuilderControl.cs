@@ -64,27 +64,42 @@ namespace DorviRaBuilderControl
             ListViewItem item;
 
             // Each TextBox's Tag names the property it edits. Labels and buttons are skipped.
-            // Properties are assigned one at a time, so a Parse exception leaves earlier fields
-            // already written to the block.
+            // Every field is parsed before any is assigned, so text that does not parse is
+            // reported, the dialog stays open and the block keeps all its values.
+            object[] values = new object[p.Controls.Count];
+            try
+            {
+                for (int i = 0; i < p.Controls.Count; i++)
+                {
+                    if (p.Controls[i] is TextBox)
+                    {
+                        propName = (string)p.Controls[i].Tag;
+                        PropertyInfo prop = t.GetProperty(propName);
+                        if (prop.PropertyType == typeof(string))
+                            values[i] = p.Controls[i].Text;
+                        else if (prop.PropertyType == typeof(int))
+                            values[i] = int.Parse(p.Controls[i].Text);
+                        else if (prop.PropertyType == typeof(long))
+                            values[i] = long.Parse(p.Controls[i].Text);
+                        else if (prop.PropertyType == typeof(float))
+                            values[i] = float.Parse(p.Controls[i].Text);
+                        else if (prop.PropertyType == typeof(double))
+                            values[i] = double.Parse(p.Controls[i].Text);
+                        else
+                            throw new NotImplementedException("DorviRa Builder does not support the type for " + t.Name + "." + propName + ", try string, int, long, float or double.");
+                    }
+                }
+            }
+            catch (FormatException ex)
+            {
+                MessageBox.Show(p, propName + ": " + ex.Message, p.Text);
+                return;
+            }
+
             for (int i = 0; i < p.Controls.Count; i++)
             {
                 if (p.Controls[i] is TextBox)
-                {
-                    propName = (string)p.Controls[i].Tag;
-                    PropertyInfo prop = t.GetProperty(propName);
-                    if (prop.PropertyType == typeof(string))
-                        prop.SetValue(obj, p.Controls[i].Text, null);
-                    else if (prop.PropertyType == typeof(int))
-                        prop.SetValue(obj, int.Parse(p.Controls[i].Text), null);
-                    else if (prop.PropertyType == typeof(long))
-                        prop.SetValue(obj, long.Parse(p.Controls[i].Text), null);
-                    else if (prop.PropertyType == typeof(float))
-                        prop.SetValue(obj, float.Parse(p.Controls[i].Text), null);
-                    else if (prop.PropertyType == typeof(double))
-                        prop.SetValue(obj, double.Parse(p.Controls[i].Text), null);
-                    else
-                        throw new NotImplementedException("DorviRa Builder does not support the type for " + t.Name + "." + propName + ", try string, int, long, float or double.");
-                }
+                    t.GetProperty((string)p.Controls[i].Tag).SetValue(obj, values[i], null);
             }
 
             // addItem == null means a new block is inserted at addIndex. Otherwise the existing
@@ -318,6 +333,7 @@ namespace DorviRaBuilderControl
                 okButton_Click(okButton, null);
             else
                 newItemWindow.ShowDialog();
+            newItemWindow.Dispose();
         }
 
         private List<BuilderBlock> GetBlockTypes()
@@ -427,7 +443,7 @@ namespace DorviRaBuilderControl
             {
                 // The relative path resolves against the current working directory.
                 if (System.IO.File.Exists("Icons\\" + aIconName))
-                    f = System.IO.File.Open("Icons\\" + aIconName, FileMode.Open);
+                    f = System.IO.File.Open("Icons\\" + aIconName, FileMode.Open, FileAccess.Read, FileShare.Read);
             }
 
             if (f == null)

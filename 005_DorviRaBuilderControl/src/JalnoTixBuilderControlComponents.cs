@@ -247,31 +247,45 @@ namespace DorviRaBuilderControl
 			object o = blockEditForm.Tag;
 			string propertyName = "";
 			// Iterate over all the controls in the popup block editor window, 
-			// write all the textbox values back to the block object (the object 
+			// parse all the textbox values, then write them back to the block object (the object 
 			// stored in the Tag of the Form)
+			object[] values = new object[blockEditForm.Controls.Count];
+			try
+			{
+				for (int i = 0; i < blockEditForm.Controls.Count; i++)
+				{
+					if (blockEditForm.Controls[i] is TextBox)
+					{
+						// Each TextBox Tag holds the property name set when the popup was built, which
+						// ties the field back to its property.
+						propertyName = (string)blockEditForm.Controls[i].Tag;
+						var pi = t.GetProperty(propertyName);
+						// Only string, int, long, float and double are accepted; text that does not
+						// parse is reported before any field is written, and the popup stays open.
+						if (pi.PropertyType == typeof(string))
+							values[i] = blockEditForm.Controls[i].Text;
+						else if (pi.PropertyType == typeof(int))
+							values[i] = int.Parse(blockEditForm.Controls[i].Text);
+						else if (pi.PropertyType == typeof(long))
+							values[i] = long.Parse(blockEditForm.Controls[i].Text);
+						else if (pi.PropertyType == typeof(float))
+							values[i] = float.Parse(blockEditForm.Controls[i].Text);
+						else if (pi.PropertyType == typeof(double))
+							values[i] = double.Parse(blockEditForm.Controls[i].Text);
+						else
+							throw new NotImplementedException("DorviRa Builder does not support the type for " + t.Name + "." + propertyName + ", try string, int, long, float or double.");
+					}
+				}
+			}
+			catch (FormatException ex)
+			{
+				MessageBox.Show(blockEditForm, propertyName + ": " + ex.Message, blockEditForm.Text);
+				return;
+			}
 			for (int i = 0; i < blockEditForm.Controls.Count; i++)
 			{
 				if (blockEditForm.Controls[i] is TextBox)
-				{
-					// Each TextBox Tag holds the property name set when the popup was built, which
-					// ties the field back to its property.
-					propertyName = (string)blockEditForm.Controls[i].Tag;
-					var pi = t.GetProperty(propertyName);
-					// Only string, int, long, float and double are accepted; Parse throws on text
-					// that does not fit, which leaves earlier fields already written.
-					if (pi.PropertyType == typeof(string))
-						pi.SetValue(o, blockEditForm.Controls[i].Text, null);
-					else if (pi.PropertyType == typeof(int))
-						pi.SetValue(o, int.Parse(blockEditForm.Controls[i].Text), null);
-					else if (pi.PropertyType == typeof(long))
-						pi.SetValue(o, long.Parse(blockEditForm.Controls[i].Text), null);
-					else if (pi.PropertyType == typeof(float))
-						pi.SetValue(o, float.Parse(blockEditForm.Controls[i].Text), null);
-					else if (pi.PropertyType == typeof(double))
-						pi.SetValue(o, double.Parse(blockEditForm.Controls[i].Text), null);
-					else
-						throw new NotImplementedException("DorviRa Builder does not support the type for " + t.Name + "." + propertyName + ", try string, int, long, float or double.");
-				}
+					t.GetProperty((string)blockEditForm.Controls[i].Tag).SetValue(o, values[i], null);
 			}
 
 			// addItem null means a new block is being added at addIndex; otherwise the existing
@@ -489,6 +503,7 @@ namespace DorviRaBuilderControl
 				okButton_Click(okButton, null);
 			else
 				f.ShowDialog();
+			f.Dispose();
 		}
 		#endregion
 
@@ -587,7 +602,7 @@ namespace DorviRaBuilderControl
 				// The folder path is relative to the working directory and is used only when no
 				// assembly embeds the icon.
 				if (System.IO.File.Exists("Icons\\" + aIconName))
-					imgStream = System.IO.File.Open("Icons\\" + aIconName, System.IO.FileMode.Open);
+					imgStream = System.IO.File.Open("Icons\\" + aIconName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 			}
 			if (imgStream == null)
 				throw new Exception("Unable to find icon as an embedded resource or in the Icons folder! " + aIconName);
