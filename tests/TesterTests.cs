@@ -6,11 +6,23 @@ namespace Tests
 {
     public class TesterTests
     {
-        // Runs a tester as the README does: under Mono, from its output folder, with MONO_IOMAP=all.
-        static string RunTester(string aFolder, string aExe)
+        // Runs a tester as the README does: under Mono, from its output folder, with MONO_IOMAP=all;
+        // with aFunctionTest, from a copy of that folder whose FunctionTest.txt holds that text.
+        static string RunTester(string aFolder, string aExe, string aFunctionTest = null)
         {
             DirectoryInfo output = new DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'));
             string folder = Path.Combine(output.Parent.Parent.Parent.Parent.FullName, aFolder, "bin", output.Parent.Name, output.Name);
+            if (aFunctionTest != null)
+            {
+                string copy = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy + file.Substring(folder.Length)));
+                    File.Copy(file, copy + file.Substring(folder.Length));
+                }
+                File.WriteAllText(Path.Combine(copy, "Scripts", "FunctionTest.txt"), aFunctionTest);
+                folder = copy;
+            }
             ProcessStartInfo start = new ProcessStartInfo("mono", aExe);
             start.WorkingDirectory = folder;
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
@@ -52,6 +64,15 @@ namespace Tests
         public void JalnoTixTesterRunsEveryScriptTenTimes()
         {
             AssertResults(RunTester("006_JalnoTixTester", "JalnoTixTester.exe"), 10);
+        }
+
+        [Fact]
+        public void JalnoTixTesterReportsAFunctionTestThatDoesNotParse()
+        {
+            string output = RunTester("006_JalnoTixTester", "JalnoTixTester.exe", "(defun Factorial n");
+
+            Assert.Contains("FunctionTest.txt, 1 errors\nNot enough close parentheses! Missing 1\n", output);
+            Assert.DoesNotContain("Call to Factorial", output);
         }
     }
 }

@@ -76,12 +76,15 @@ namespace DorviRaTester
 
 
             // Compiled again here, so this call does not depend on the earlier compile having
-            // succeeded.
-            Script lTestScript = DorviRaCompiler.Inst.Compile(new StreamReader("Scripts\\FunctionTest.txt").ReadToEnd());
+            // succeeded; a script that does not parse was reported above and is not called.
+            Script lTestScript = DorviRaCompiler.Inst.Compile(File.ReadAllText("Scripts\\FunctionTest.txt"));
 
-            ScriptValue lFactorialResult = lTestScript.CallFunction("Factorial", 5);
+            if (lTestScript != null)
+            {
+                ScriptValue lFactorialResult = lTestScript.CallFunction("Factorial", 5);
 
-            Console.WriteLine("Call to Factorial(5) = " + lFactorialResult);
+                Console.WriteLine("Call to Factorial(5) = " + lFactorialResult);
+            }
         }
 
         public static void RuntimeException(string aExeptionText)

@@ -85,11 +85,15 @@ namespace JalnoTixTester
         
                 StreamReader funcReader = new StreamReader("Scripts\\FunctionTest.txt");
                 // Compiled again on its own, so Factorial is called even if this file failed
-                // earlier.
+                // earlier; a file that does not parse was reported above and is not called.
                 FScript funcScript = JalnoTixCompiler.Inst.Compile(funcReader.ReadToEnd());
+                funcReader.Close();
 
-                ScriptValue funcResult = funcScript.CallFunction("Factorial", 5);
-                Console.WriteLine("Call to Factorial(5) = " + funcResult);
+                if (funcScript != null)
+                {
+                    ScriptValue funcResult = funcScript.CallFunction("Factorial", 5);
+                    Console.WriteLine("Call to Factorial(5) = " + funcResult);
+                }
             
         }
 
