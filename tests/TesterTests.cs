@@ -32,6 +32,8 @@ namespace Tests
             {
                 string text = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                if (aFunctionTest != null)
+                    Directory.Delete(folder, true);
                 Assert.Equal(0, process.ExitCode);
                 return text;
             }
