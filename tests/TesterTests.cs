@@ -59,19 +59,19 @@ namespace Tests
         [Fact]
         public void DorviRaTesterRunsEveryScriptTwice()
         {
-            AssertResults(RunTester("001_DorviRaTester", "DorviRaTester.exe"), 2);
+            AssertResults(RunTester("DorviRaTester", "DorviRaTester.exe"), 2);
         }
 
         [Fact]
         public void JalnoTixTesterRunsEveryScriptTenTimes()
         {
-            AssertResults(RunTester("006_JalnoTixTester", "JalnoTixTester.exe"), 10);
+            AssertResults(RunTester("JalnoTixTester", "JalnoTixTester.exe"), 10);
         }
 
         [Fact]
         public void JalnoTixTesterReportsAFunctionTestThatDoesNotParse()
         {
-            string output = RunTester("006_JalnoTixTester", "JalnoTixTester.exe", "(defun Factorial n");
+            string output = RunTester("JalnoTixTester", "JalnoTixTester.exe", "(defun Factorial n");
 
             Assert.Contains("FunctionTest.txt, 1 errors\nNot enough close parentheses! Missing 1\n", output);
             Assert.DoesNotContain("Call to Factorial", output);
