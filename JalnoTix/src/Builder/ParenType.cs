@@ -1,18 +1,6 @@
 namespace JalnoTix.Builder
 {
     /// <summary>
-    /// The category a builder block belongs to.
-    /// </summary>
-    public enum BlockType
-    {
-        Misc, 
-        Condition,
-
-        Loop,
-        Variable
-    }
-
-    /// <summary>
     /// Says how many nodes a block needs and whether it opens or closes a body.
     /// </summary>
     public enum ParenType

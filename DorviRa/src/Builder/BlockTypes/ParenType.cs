@@ -1,13 +1,5 @@
 namespace DorviRa.Builder.BlockTypes
 {
-    public enum BlockType
-    {
-        Misc,
-        Condition,
-        Loop,
-        Variable,
-    }
-
     public enum ParenType
     {
         /// <summary>

@@ -1,0 +1,10 @@
+namespace DorviRa.Builder.BlockTypes
+{
+    public enum BlockType
+    {
+        Misc,
+        Condition,
+        Loop,
+        Variable,
+    }
+}
