@@ -276,7 +276,7 @@ namespace DorviRa
             // The property name is read from the literal instruction value, not evaluated.
             PropertyInfo prop = self.GetType().GetProperty((string)aArgs[1].value.value);
 
-            Object result = (Object)prop.GetValue(self, null);
+            Object result = prop.GetValue(self, null);
 
             //foolish, but required.
             ScriptValue returnValue = new ScriptValue(result);
@@ -301,11 +301,11 @@ namespace DorviRa
             Type NewType = (Type)aArgs[0].value.value;
             // Constructor overloads match exact runtime types, so an int arg will not pick a float
             // parameter.
-            Object Object = NewType.GetConstructor(Types).Invoke(Args);
+            Object newObject = NewType.GetConstructor(Types).Invoke(Args);
 
             ScriptValue ReturnValue = new ScriptValue(0);
             ReturnValue.type = ScriptValueType.Object;
-            ReturnValue.value = Object;
+            ReturnValue.value = newObject;
 
             return ReturnValue;
         }

@@ -220,22 +220,22 @@ namespace DorviRa
 
                 float parsedFloat = 0;
                 int parsedInt = 0;
-                bool b_int = false;
-                bool b_float = false;
+                bool isInt = false;
+                bool isFloat = false;
 
                 // int is tried first so "3" stays an integer; "3.5" falls to float, read with a dot
                 // whatever the culture. Strings that parse as neither go on to the other checks.
                 try
                 {
                     parsedInt = int.Parse(aElement.value);
-                    b_int = true;
+                    isInt = true;
                 }
                 catch
                 {
                     try
                     {
                         parsedFloat = float.Parse(aElement.value, CultureInfo.InvariantCulture);
-                        b_float = true;
+                        isFloat = true;
                     }
                     catch
                     {
@@ -243,12 +243,12 @@ namespace DorviRa
                     }
                 }
 
-                if (b_int)
+                if (isInt)
                 {
                     result.type = ScriptValueType.Number;
                     result.value = parsedInt;
                 }
-                else if (b_float)
+                else if (isFloat)
                 {
                     result.type = ScriptValueType.Number;
                     result.value = parsedFloat;
@@ -271,14 +271,14 @@ namespace DorviRa
                     result.type = ScriptValueType.Type;
                     result.value = Type.GetType(typeName);
 
-                    string[] ass = typeName.Split('.');
+                    string[] namespaceArray = typeName.Split('.');
                     // Assembly.Load throws rather than returning null when the name does not
                     // resolve; the type is then reported as not found.
                     Assembly assembly = null;
                     try
                     {
                         if (result.value == null)
-                            assembly = Assembly.Load(ass[0]);
+                            assembly = Assembly.Load(namespaceArray[0]);
                     }
                     catch
                     {

@@ -236,7 +236,7 @@ namespace DorviRa
         {
             // Only Number pairs compare; any other type reports through the compiler and returns
             // false.
-            if ((int)type == (int)ScriptValueType.Number && aRight.type == ScriptValueType.Number)
+            if (type == ScriptValueType.Number && aRight.type == ScriptValueType.Number)
             {
                 // The else branch assumes float, so a Number holding another boxed type throws on
                 // the cast.
@@ -272,7 +272,7 @@ namespace DorviRa
 
         internal bool LessThan(ref ScriptValue aRight)
         {
-            if ((int)type == (int)ScriptValueType.Number && aRight.type == ScriptValueType.Number)
+            if (type == ScriptValueType.Number && aRight.type == ScriptValueType.Number)
             {
                 if (value is int)
                 {
@@ -306,7 +306,7 @@ namespace DorviRa
 
         internal bool LargerThanEq(ref ScriptValue aRight)
         {
-            if ((int)type == (int)ScriptValueType.Number && aRight.type == ScriptValueType.Number)
+            if (type == ScriptValueType.Number && aRight.type == ScriptValueType.Number)
             {
                 if (value is int)
                 {
@@ -340,7 +340,7 @@ namespace DorviRa
 
         internal bool LessThanEq(ref ScriptValue aRight)
         {
-            if ((int)type == (int)ScriptValueType.Number && aRight.type == ScriptValueType.Number)
+            if (type == ScriptValueType.Number && aRight.type == ScriptValueType.Number)
             {
                 if (value is int)
                 {
@@ -493,7 +493,7 @@ namespace DorviRa
         /// </summary>
         internal bool IsAnd(ref ScriptValue aRight)
         {
-            if ((int)type == (int)ScriptValueType.Number && aRight.type == ScriptValueType.Number)
+            if (type == ScriptValueType.Number && aRight.type == ScriptValueType.Number)
             {
                 if (value is int)
                 {
@@ -527,7 +527,7 @@ namespace DorviRa
 
         internal bool IsOr(ref ScriptValue aRight)
         {
-            if ((int)type == (int)ScriptValueType.Number && aRight.type == ScriptValueType.Number)
+            if (type == ScriptValueType.Number && aRight.type == ScriptValueType.Number)
             {
                 if (value is int)
                 {

@@ -2,14 +2,14 @@ using System;
 
 namespace DorviRa
 {
+    /// <summary>
+    /// Function marks a defun, FunctionCall a call to one, Delegate a builtin.
+    /// </summary>
     public enum ScriptValueType
     {
         Number,
         String,
         Delegate,
-        /// <summary>
-        /// Function marks a defun, FunctionCall a call to one, Delegate a builtin.
-        /// </summary>
         Object,
         Function,
         FunctionCall,
