@@ -179,9 +179,9 @@ namespace JalnoTix
 			val = aArgs [0].Evaluate();
 			retVal = aArgs [1].Evaluate();
 			if (val.IsOr(ref retVal))
-				return new ScriptValue(1);
+				return one;
 			else
-				return new ScriptValue(0);
+				return zero;
     }
     internal static ScriptValue Set(CompilerInstruction[] aArgs)
     {
@@ -209,16 +209,16 @@ namespace JalnoTix
     }
     internal static ScriptValue Get(CompilerInstruction[] aArgs)
     {
-      Object toget = null;
+      Object target = null;
       // The target can be a variable holding a host object or a literal value. The property name
       // comes from the raw value of the second argument.
       if (aArgs[0].value.type == ScriptValueType.Variable)
       {
-        toget = ((ScriptVariable)aArgs[0].value.value).value.value;
+        target = ((ScriptVariable)aArgs[0].value.value).value.value;
       }
-      else toget = aArgs[0].value.value;
-      PropertyInfo prop = toget.GetType().GetProperty((String)aArgs[1].value.value);
-      object propVal = prop.GetValue(toget, null);
+      else target = aArgs[0].value.value;
+      PropertyInfo prop = target.GetType().GetProperty((String)aArgs[1].value.value);
+      object propVal = prop.GetValue(target, null);
       ScriptValue returnVal = new ScriptValue(propVal);
       return returnVal;
     }
@@ -227,14 +227,14 @@ namespace JalnoTix
       // The first argument is the type and the rest are constructor arguments. Each argument's
       // runtime type picks the constructor overload, so a null argument throws.
       Object[] invokeArgs = new Object[aArgs.Length - 1];
-      Type[] toss = new Type[aArgs.Length - 1];
+      Type[] argTypes = new Type[aArgs.Length - 1];
       for (int i = 0; i < aArgs.Length - 1; i++)
       {
         invokeArgs[i] = aArgs[i + 1].value.value;
-        toss[i] = invokeArgs[i].GetType();
+        argTypes[i] = invokeArgs[i].GetType();
       }
       Type type = ((Type)aArgs[0].value.value);
-      ConstructorInfo constr =  type.GetConstructor(toss);
+      ConstructorInfo constr =  type.GetConstructor(argTypes);
       Object newObj = constr.Invoke(invokeArgs);
       return new ScriptValue(0) {type=ScriptValueType.Object, value=newObj };
     }
@@ -245,31 +245,31 @@ namespace JalnoTix
       // it is static; either way variable arguments are first replaced by their values.
       if (aArgs[0].value.type == ScriptValueType.Variable)
       {
-				ScriptVariable toget = (ScriptVariable)aArgs[0].value.value;
-				MethodInfo met = toget.value.value.GetType().GetMethod((String)aArgs[1].value.value);
-				Object[] invokeArgus = new Object[aArgs.Length - 2];
+				ScriptVariable target = (ScriptVariable)aArgs[0].value.value;
+				MethodInfo method = target.value.value.GetType().GetMethod((String)aArgs[1].value.value);
+				Object[] invokeArgs = new Object[aArgs.Length - 2];
 				for (int i = 2; i < aArgs.Length; i++)
 				{
 					if (aArgs[i].value.type == ScriptValueType.Variable)
-						invokeArgus[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
+						invokeArgs[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
 					else
-						invokeArgus[i - 2] = aArgs[i].value.value;
+						invokeArgs[i - 2] = aArgs[i].value.value;
 				}
-				return new ScriptValue(met.Invoke(toget.value.value, invokeArgus));
+				return new ScriptValue(method.Invoke(target.value.value, invokeArgs));
       }
       else if (aArgs[0].value.type == ScriptValueType.Type)
       {
-				Type toget = (Type)aArgs[0].value.value;
-				MethodInfo met = toget.GetMethod((String)aArgs[1].value.value);
-				Object[] invokeArgus = new Object[aArgs.Length - 2];
+				Type targetType = (Type)aArgs[0].value.value;
+				MethodInfo method = targetType.GetMethod((String)aArgs[1].value.value);
+				Object[] invokeArgs = new Object[aArgs.Length - 2];
 				for (int i = 2; i < aArgs.Length; i++)
 				{
 					if (aArgs[i].value.type == ScriptValueType.Variable)
-						invokeArgus[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
+						invokeArgs[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
 					else
-						invokeArgus[i - 2] = aArgs[i].value.value;
+						invokeArgs[i - 2] = aArgs[i].value.value;
 				}
-				return new ScriptValue(met.Invoke(null, invokeArgus));
+				return new ScriptValue(method.Invoke(null, invokeArgs));
 			}
       JalnoTixCompiler.Inst.ThrowException("Can only call 'call' with a variable or a type as the first argument!");
       return zero;
@@ -329,8 +329,7 @@ namespace JalnoTix
 			ScriptValue retVal = new ScriptValue(0);
 			test = aArgs [1].Evaluate();
 			step = aArgs [2].Evaluate();
-			ScriptValue TFalse = new ScriptValue(0);
-			while (test.LargerThan(ref TFalse))
+			while (test.LargerThan(ref zero))
 			{
 				for (int i = 3; i < aArgs.Length; i++)
 				{

@@ -28,9 +28,7 @@ namespace JalnoTix
         /// <returns>The return value of the evaluated script.</returns>
         public ScriptValue Run()
         {
-            ScriptValue runValue = new ScriptValue(0);
-            runValue = instructions.Evaluate();
-            return runValue;
+            return instructions.Evaluate();
         }
 
         /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using JalnoTix;
-
 namespace JalnoTix
 {
 	/// <summary>
@@ -212,37 +210,37 @@ namespace JalnoTix
 			{ //Value Set & Get
 				if(aElement.IsAtom())
 				{
-					float result = 0;
-					int result2 = 0;
-					bool resultB1 = false;
-					bool resultB2 = false;
+					float parsedFloat = 0;
+					int parsedInt = 0;
+					bool isInt = false;
+					bool isFloat = false;
 					
 					try
 					{ 
 						// int is tried first so that "3" stays an integer and "3.5" falls through
 						// to float, which reads a dot as the decimal point whatever the culture.
-						result2 = int.Parse(aElement.value);
-						resultB1 = true;
+						parsedInt = int.Parse(aElement.value);
+						isInt = true;
 					}
 					catch
 					{
 						try
 						{
-							result = float.Parse(aElement.value, System.Globalization.CultureInfo.InvariantCulture);
-							resultB2 = true;
+							parsedFloat = float.Parse(aElement.value, System.Globalization.CultureInfo.InvariantCulture);
+							isFloat = true;
 						}
 						catch { /* This isn't a number */ }
 					}
 					
-					if(resultB1)
+					if(isInt)
 					{
 						lReturnValue.type = ScriptValueType.Number;
-						lReturnValue.value = result2;
+						lReturnValue.value = parsedInt;
 					}
-					else if (resultB2)
+					else if (isFloat)
 					{
 						lReturnValue.type = ScriptValueType.Number;
-						lReturnValue.value = result;
+						lReturnValue.value = parsedFloat;
 					}
 					else if(aElement.value.StartsWith("'") && aElement.value.EndsWith("'"))
 					{

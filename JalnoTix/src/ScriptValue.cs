@@ -1,7 +1,5 @@
 using System;
 
-using JalnoTix;
-
 namespace JalnoTix
 {
 	/// <summary>
