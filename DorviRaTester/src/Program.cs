@@ -87,9 +87,9 @@ namespace DorviRaTester
             }
         }
 
-        public static void RuntimeException(string aExeptionText)
+        public static void RuntimeException(string aExceptionText)
         {
-            Console.WriteLine("Runtime Exception! - \n" + aExeptionText);
+            Console.WriteLine("Runtime Exception! - \n" + aExceptionText);
         }
 
     }

@@ -174,7 +174,7 @@ namespace DorviRaBuilderControl
             this.Controls.Add(this.tableLayoutPanel);
             this.Name = "JalnoTixBuilderControl";
             this.Size = new System.Drawing.Size(402, 144);
-            this.Load += new System.EventHandler(this.DorviRaBuilderControl_Load);
+            this.Load += new System.EventHandler(this.JalnoTixBuilderControl_Load);
             this.tableLayoutPanel.ResumeLayout(false);
             this.commandTabs.ResumeLayout(false);
             this.tabPage2.ResumeLayout(false);
@@ -207,9 +207,9 @@ namespace DorviRaBuilderControl
 			// SetBlockList.
 			Disable();
 		}
-		#region UI Form A: The BlockControl and its tabs
+		#region The BlockControl and its tabs
 
-		private void DorviRaBuilderControl_Load(object sender, EventArgs e)
+		private void JalnoTixBuilderControl_Load(object sender, EventArgs e)
 		{
 			// Block discovery is skipped at design time, so the designer does not scan assemblies
 			// or load icons.
@@ -423,7 +423,7 @@ namespace DorviRaBuilderControl
 
 		#endregion
 
-		#region UI Form B: The popup block editor Form
+		#region The popup block editor Form
 		/// <summary>
 		/// Shows a popup Form generated at run time to edit JalnoTixBlocks with string or numeric properties.
 		/// </summary>
@@ -438,14 +438,14 @@ namespace DorviRaBuilderControl
 			int HEIGHT = 20;
 			int PADDING = 5;
 			int LBLWIDTH = 100;
-			int EWIDTH = 200;
-			int HEIGHT2 = 25;
-			int WIDTH = 80;
+			int EDITWIDTH = 200;
+			int BUTTONHEIGHT = 25;
+			int BUTTONWIDTH = 80;
 			// Add basic form dialog
-			Form f = new Form();
-			f.Text = "New " + aBlockToEdit.BlockName;
-			f.FormBorderStyle = FormBorderStyle.FixedToolWindow;
-			f.Tag = aBlockToEdit;
+			Form blockEditForm = new Form();
+			blockEditForm.Text = "New " + aBlockToEdit.BlockName;
+			blockEditForm.FormBorderStyle = FormBorderStyle.FixedToolWindow;
+			blockEditForm.Tag = aBlockToEdit;
 			Type t = aBlockToEdit.GetType();
 			// For each writable property, make its label and value text boxes.
 			// Calc the width and height of controls in the popup form too
@@ -458,20 +458,20 @@ namespace DorviRaBuilderControl
 					lbl.Text = pi.Name;
 					lbl.Location = new System.Drawing.Point(LEFT, top);
 					lbl.Size = new System.Drawing.Size(LBLWIDTH, HEIGHT);
-					TextBox x = new TextBox();
-					x.Location = new System.Drawing.Point(LEFT + LBLWIDTH, top);
-					x.Size = new System.Drawing.Size(EWIDTH, HEIGHT);
-					x.Tag = pi.Name ?? "";
+					TextBox textBox = new TextBox();
+					textBox.Location = new System.Drawing.Point(LEFT + LBLWIDTH, top);
+					textBox.Size = new System.Drawing.Size(EDITWIDTH, HEIGHT);
+					textBox.Tag = pi.Name ?? "";
 					// GetValue returning null throws here, so every writable property needs a
 					// non-null value.
-					x.Text = pi.GetValue(aBlockToEdit, null).ToString();
-					f.Controls.Add(lbl);
-					f.Controls.Add(x);
+					textBox.Text = pi.GetValue(aBlockToEdit, null).ToString();
+					blockEditForm.Controls.Add(lbl);
+					blockEditForm.Controls.Add(textBox);
 					top += HEIGHT + PADDING;
 					numFields++;
 				}
 			}
-			int clientWidth = EWIDTH + LBLWIDTH + LEFT * 2;
+			int clientWidth = EDITWIDTH + LBLWIDTH + LEFT * 2;
 			// Each field row takes HEIGHT + PADDING, for example 3 fields give 3 * 25 + 20 = 95,
 			// and the buttons then add 30 for 125.
 			int clientHeight = (PADDING + HEIGHT) * numFields + 2 * BORDER;
@@ -481,19 +481,19 @@ namespace DorviRaBuilderControl
 			cancelButton.Text = "Cancel";
 			// The buttons are right-aligned: with clientWidth 320, OK sits at x 145 and Cancel at
 			// x 230.
-			okButton.Location = new System.Drawing.Point(clientWidth - (WIDTH * 2 + PADDING * 3), top);
-			cancelButton.Location = new System.Drawing.Point(clientWidth - (WIDTH + PADDING * 2), top);
-			okButton.Size = cancelButton.Size = new System.Drawing.Size(WIDTH, HEIGHT2);
+			okButton.Location = new System.Drawing.Point(clientWidth - (BUTTONWIDTH * 2 + PADDING * 3), top);
+			cancelButton.Location = new System.Drawing.Point(clientWidth - (BUTTONWIDTH + PADDING * 2), top);
+			okButton.Size = cancelButton.Size = new System.Drawing.Size(BUTTONWIDTH, BUTTONHEIGHT);
 			okButton.Click += new EventHandler(okButton_Click);
 			cancelButton.Click += new EventHandler(cancelButton_Click);
-			f.Controls.Add(okButton);
-			f.Controls.Add(cancelButton);
-			f.AcceptButton = okButton;
-			f.CancelButton = cancelButton;
-			clientHeight += HEIGHT2 + PADDING;
+			blockEditForm.Controls.Add(okButton);
+			blockEditForm.Controls.Add(cancelButton);
+			blockEditForm.AcceptButton = okButton;
+			blockEditForm.CancelButton = cancelButton;
+			clientHeight += BUTTONHEIGHT + PADDING;
 			// The extra 12 pixels are added to the outer height on top of the computed content
 			// height.
-			f.Size = new System.Drawing.Size(clientWidth, clientHeight + 12);
+			blockEditForm.Size = new System.Drawing.Size(clientWidth, clientHeight + 12);
 			// addIndex must be set before the OK path runs, since okButton_Click reads it for the
 			// insert position.
 			addIndex = aIndex;
@@ -502,8 +502,8 @@ namespace DorviRaBuilderControl
 			if (numFields <= 0)
 				okButton_Click(okButton, null);
 			else
-				f.ShowDialog();
-			f.Dispose();
+				blockEditForm.ShowDialog();
+			blockEditForm.Dispose();
 		}
 		#endregion
 

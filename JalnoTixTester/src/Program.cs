@@ -61,7 +61,7 @@ namespace JalnoTixTester
             Stopwatch stopWatch = Stopwatch.StartNew();
             // Baseline of generation-0 collections, so the total printed after all ten passes
             // counts only collections during script runs.
-            int curCol = GC.CollectionCount(0);
+            int startingCollections = GC.CollectionCount(0);
             for(int pass = 0;pass < 10;++pass)
             for (int i = 0; i < scripts.Count; ++i)
             {
@@ -77,11 +77,11 @@ namespace JalnoTixTester
 
                 // Ticks over Frequency gives seconds; times 1000 gives ms, e.g. 25000 ticks at
                 // 10,000,000 per second is 2.5ms.
-                Console.WriteLine("Script elapsed time = " + ((float)stopWatch.ElapsedTicks / (float)Stopwatch.Frequency) * 1000 + "ms\n\n\n");
+                Console.WriteLine("Script elapsed time = " + (stopWatch.ElapsedTicks / (float)Stopwatch.Frequency) * 1000 + "ms\n\n\n");
 
 
             }
-            Console.WriteLine("Collections: " + (GC.CollectionCount(0) - curCol));
+            Console.WriteLine("Collections: " + (GC.CollectionCount(0) - startingCollections));
         
                 StreamReader funcReader = new StreamReader("Scripts\\FunctionTest.txt");
                 // Compiled again on its own, so Factorial is called even if this file failed
@@ -97,9 +97,9 @@ namespace JalnoTixTester
             
         }
 
-        public static void RuntimeException(string aExeptionText)
+        public static void RuntimeException(string aExceptionText)
         {
-            Console.WriteLine("Runtime Exception! - \n"+aExeptionText);
+            Console.WriteLine("Runtime Exception! - \n"+aExceptionText);
         }
     }
 
