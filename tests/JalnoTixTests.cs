@@ -63,6 +63,9 @@ namespace Tests
             Assert.Null(Compile("(+ 1 ())"));
             Assert.Equal("Empty parentheses are not allowed!", Assert.Single(JalnoTixCompiler.Inst.Errors));
 
+            Assert.Null(Compile("; no statements\n"));
+            Assert.Equal("No instructions found in the compiled script!", Assert.Single(JalnoTixCompiler.Inst.Errors));
+
             Compile("(nothing 1) (Math.Abs 2) ~JalnoTix.NoSuchType");
             Assert.Equal(new[] { "Could not find function 'nothing'",
                 "The '.' operator is not supported in this context - Math.Abs",

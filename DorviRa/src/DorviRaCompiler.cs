@@ -114,6 +114,13 @@ namespace DorviRa
             CompilerInstruction instructionHead = new CompilerInstruction();
             CompileElement(scriptHead, instructionHead, localVariables, functionNames, functionCalls, 0);
 
+            // A script without statements leaves the head without instructions and is reported.
+            if (instructionHead.instructions == null)
+            {
+                errors.Add("No instructions found in the compiled script!");
+                return null;
+            }
+
             ScriptVariable[] localVariablesArray = localVariables.ToArray();
 
             for (int i = 0; i < instructionHead.instructions.Length; i++)

@@ -109,7 +109,7 @@ namespace JalnoTix
 			
 			ScriptVariable[] variableStack = localVariables.ToArray();
 			
-			if (lRootInstruction != null)
+			if (lRootInstruction.instructions != null)
 			{
 				// Top-level defun blocks are pulled out into compiledFunctions and every other
 				// top-level instruction is kept in order as the script body.
@@ -150,7 +150,7 @@ namespace JalnoTix
 				}
 			}
 			
-			if (lRootInstruction != null)
+			if (lRootInstruction.instructions != null)
 			{
 				FScript lCompiledScript = new FScript(aScript, lRootInstruction, variableStack, compiledFunctions.ToArray());
 				
