@@ -56,9 +56,9 @@ namespace DorviRaBuilderControl
             // The buttons sit directly on the generated form, so Parent is that form and Tag holds
             // the block being filled in. ShowNewBlockWindow also calls this with a null EventArgs,
             // which is never read here.
-            Form p = (Form)((Button)sender).Parent;
-            Type t = p.Tag.GetType();
-            object obj = p.Tag;
+            Form blockEditForm = (Form)((Button)sender).Parent;
+            Type t = blockEditForm.Tag.GetType();
+            object obj = blockEditForm.Tag;
 
             string propName = "";
             ListViewItem item;
@@ -66,25 +66,25 @@ namespace DorviRaBuilderControl
             // Each TextBox's Tag names the property it edits. Labels and buttons are skipped.
             // Every field is parsed before any is assigned, so text that does not parse is
             // reported, the dialog stays open and the block keeps all its values.
-            object[] values = new object[p.Controls.Count];
+            object[] values = new object[blockEditForm.Controls.Count];
             try
             {
-                for (int i = 0; i < p.Controls.Count; i++)
+                for (int i = 0; i < blockEditForm.Controls.Count; i++)
                 {
-                    if (p.Controls[i] is TextBox)
+                    if (blockEditForm.Controls[i] is TextBox)
                     {
-                        propName = (string)p.Controls[i].Tag;
+                        propName = (string)blockEditForm.Controls[i].Tag;
                         PropertyInfo prop = t.GetProperty(propName);
                         if (prop.PropertyType == typeof(string))
-                            values[i] = p.Controls[i].Text;
+                            values[i] = blockEditForm.Controls[i].Text;
                         else if (prop.PropertyType == typeof(int))
-                            values[i] = int.Parse(p.Controls[i].Text);
+                            values[i] = int.Parse(blockEditForm.Controls[i].Text);
                         else if (prop.PropertyType == typeof(long))
-                            values[i] = long.Parse(p.Controls[i].Text);
+                            values[i] = long.Parse(blockEditForm.Controls[i].Text);
                         else if (prop.PropertyType == typeof(float))
-                            values[i] = float.Parse(p.Controls[i].Text);
+                            values[i] = float.Parse(blockEditForm.Controls[i].Text);
                         else if (prop.PropertyType == typeof(double))
-                            values[i] = double.Parse(p.Controls[i].Text);
+                            values[i] = double.Parse(blockEditForm.Controls[i].Text);
                         else
                             throw new NotImplementedException("DorviRa Builder does not support the type for " + t.Name + "." + propName + ", try string, int, long, float or double.");
                     }
@@ -92,14 +92,14 @@ namespace DorviRaBuilderControl
             }
             catch (FormatException ex)
             {
-                MessageBox.Show(p, propName + ": " + ex.Message, p.Text);
+                MessageBox.Show(blockEditForm, propName + ": " + ex.Message, blockEditForm.Text);
                 return;
             }
 
-            for (int i = 0; i < p.Controls.Count; i++)
+            for (int i = 0; i < blockEditForm.Controls.Count; i++)
             {
-                if (p.Controls[i] is TextBox)
-                    t.GetProperty((string)p.Controls[i].Tag).SetValue(obj, values[i], null);
+                if (blockEditForm.Controls[i] is TextBox)
+                    t.GetProperty((string)blockEditForm.Controls[i].Tag).SetValue(obj, values[i], null);
             }
 
             // addItem == null means a new block is inserted at addIndex. Otherwise the existing
@@ -115,7 +115,7 @@ namespace DorviRaBuilderControl
             {
                 addItem.Text = ((BuilderBlock)obj).Description;
             }
-            p.Close();
+            blockEditForm.Close();
         }
 
         private void commandListView_ItemDrag(object sender, ItemDragEventArgs e)
@@ -125,8 +125,8 @@ namespace DorviRaBuilderControl
 
         private void commandListView_DragDrop(object sender, DragEventArgs e)
         {
-            Point cp = commandListView.PointToClient(new Point(e.X, e.Y));
-            ListViewItem dragToItem = commandListView.GetItemAt(cp.X, cp.Y);
+            Point dropPoint = commandListView.PointToClient(new Point(e.X, e.Y));
+            ListViewItem dragToItem = commandListView.GetItemAt(dropPoint.X, dropPoint.Y);
             int dropIndex = commandListView.Items.Count;
 
             if (dragToItem != null)
@@ -419,7 +419,7 @@ namespace DorviRaBuilderControl
             // First check embedded resources
             AppDomain currentDomain = AppDomain.CurrentDomain;
             Assembly[] assemblies = currentDomain.GetAssemblies();
-            Stream f = null;
+            Stream imgStream = null;
 
             foreach (Assembly a in assemblies)
             {
@@ -433,24 +433,24 @@ namespace DorviRaBuilderControl
                 }
 
                 if (resName != "")
-                    f = a.GetManifestResourceStream(resName);
+                    imgStream = a.GetManifestResourceStream(resName);
 
-                if (f != null)
+                if (imgStream != null)
                     break;
             }
 
-            if (f == null)
+            if (imgStream == null)
             {
                 // The relative path resolves against the current working directory.
                 if (System.IO.File.Exists("Icons\\" + aIconName))
-                    f = System.IO.File.Open("Icons\\" + aIconName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                    imgStream = System.IO.File.Open("Icons\\" + aIconName, FileMode.Open, FileAccess.Read, FileShare.Read);
             }
 
-            if (f == null)
+            if (imgStream == null)
                 throw new Exception("Unable to find icon as an embedded resource or in the Icons folder! " + aIconName);
 
             // The stream is left open because Image.FromStream needs it for the image's lifetime.
-            return Image.FromStream(f);
+            return Image.FromStream(imgStream);
         }
 
         #endregion Local methods

@@ -3,7 +3,7 @@ using System.Linq;
 namespace JalnoTix.Builder
 {
   /// <summary>
-  /// Used for closing open scipt sections, like If statements. Must come at the end of the section to be closed.
+  /// Used for closing open script sections, like If statements. Must come at the end of the section to be closed.
   /// </summary>
   public class CloseBlock : BuilderBlock
   {
