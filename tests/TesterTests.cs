@@ -17,8 +17,9 @@ namespace Tests
                 string copy = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                 foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(copy + file.Substring(folder.Length)));
-                    File.Copy(file, copy + file.Substring(folder.Length));
+                    string target = copy + file.Substring(folder.Length);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
                 }
                 File.WriteAllText(Path.Combine(copy, "Scripts", "FunctionTest.txt"), aFunctionTest);
                 folder = copy;

@@ -318,19 +318,9 @@ namespace DorviRa
             if (aArgs[0].value.type == ScriptValueType.Variable)
             {
                 ScriptVariable var = (ScriptVariable)aArgs[0].value.value;
-                // Instance-call args are passed unevaluated; variable args are unwrapped to their
-                // values, as on the static path.
                 MethodInfo meth = var.value.value.GetType().GetMethod((string)aArgs[1].value.value);
 
-                Object[] Args = new Object[aArgs.Length - 2];
-                //skip var/method, note the change in loop range and args
-                for (int i = 2; i < aArgs.Length; i++)
-                {
-                    if (aArgs[i].value.type == ScriptValueType.Variable)
-                        Args[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
-                    else
-                        Args[i - 2] = aArgs[i].value.value;
-                }
+                Object[] Args = CallArguments(aArgs);
 
                 return new ScriptValue(meth.Invoke(var.value.value, Args));
             }
@@ -343,15 +333,7 @@ namespace DorviRa
                 // overloaded.
                 MethodInfo meth = t.GetMethod((string)aArgs[1].value.value);
 
-                Object[] Args = new Object[aArgs.Length - 2];
-                //skip var/method, note the change in loop range and args
-                for (int i = 2; i < aArgs.Length; i++)
-                {
-                    if (aArgs[i].value.type == ScriptValueType.Variable)
-                        Args[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
-                    else
-                        Args[i - 2] = aArgs[i].value.value;
-                }
+                Object[] Args = CallArguments(aArgs);
 
                 return new ScriptValue(meth.Invoke(null, Args));
             }
@@ -360,6 +342,24 @@ namespace DorviRa
                 DorviRaCompiler.Inst.ThrowException("Can only call 'call' with a variable or a type as the first argument!");
 
             return val;
+        }
+
+        /// <summary>
+        /// The arguments after the target and the method name, passed unevaluated; variable
+        /// arguments are unwrapped to their values, for instance and static calls alike.
+        /// </summary>
+        private static Object[] CallArguments(CompilerInstruction[] aArgs)
+        {
+            Object[] Args = new Object[aArgs.Length - 2];
+            //skip var/method, note the change in loop range and args
+            for (int i = 2; i < aArgs.Length; i++)
+            {
+                if (aArgs[i].value.type == ScriptValueType.Variable)
+                    Args[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
+                else
+                    Args[i - 2] = aArgs[i].value.value;
+            }
+            return Args;
         }
 
         //control flow

@@ -247,32 +247,34 @@ namespace JalnoTix
       {
 				ScriptVariable target = (ScriptVariable)aArgs[0].value.value;
 				MethodInfo method = target.value.value.GetType().GetMethod((String)aArgs[1].value.value);
-				Object[] invokeArgs = new Object[aArgs.Length - 2];
-				for (int i = 2; i < aArgs.Length; i++)
-				{
-					if (aArgs[i].value.type == ScriptValueType.Variable)
-						invokeArgs[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
-					else
-						invokeArgs[i - 2] = aArgs[i].value.value;
-				}
+				Object[] invokeArgs = CallArguments(aArgs);
 				return new ScriptValue(method.Invoke(target.value.value, invokeArgs));
       }
       else if (aArgs[0].value.type == ScriptValueType.Type)
       {
 				Type targetType = (Type)aArgs[0].value.value;
 				MethodInfo method = targetType.GetMethod((String)aArgs[1].value.value);
-				Object[] invokeArgs = new Object[aArgs.Length - 2];
-				for (int i = 2; i < aArgs.Length; i++)
-				{
-					if (aArgs[i].value.type == ScriptValueType.Variable)
-						invokeArgs[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
-					else
-						invokeArgs[i - 2] = aArgs[i].value.value;
-				}
+				Object[] invokeArgs = CallArguments(aArgs);
 				return new ScriptValue(method.Invoke(null, invokeArgs));
 			}
       JalnoTixCompiler.Inst.ThrowException("Can only call 'call' with a variable or a type as the first argument!");
       return zero;
+    }
+    /// <summary>
+    /// The arguments after the target and the method name, with variable arguments replaced by
+    /// their values.
+    /// </summary>
+    private static Object[] CallArguments(CompilerInstruction[] aArgs)
+    {
+      Object[] invokeArgs = new Object[aArgs.Length - 2];
+      for (int i = 2; i < aArgs.Length; i++)
+      {
+        if (aArgs[i].value.type == ScriptValueType.Variable)
+          invokeArgs[i - 2] = ((ScriptVariable)aArgs[i].value.value).value.value;
+        else
+          invokeArgs[i - 2] = aArgs[i].value.value;
+      }
+      return invokeArgs;
     }
     internal static ScriptValue If(CompilerInstruction[] aArgs)
     {
